@@ -35,7 +35,7 @@ namespace AppServer
             {
                 db = new SqliteConnection("Data Source=:memory:");
                 db.Open();
-                Run("create table salidas(programa, usuario, fecha); create table rmt(usuario, valor)", null, 0, -1, new List<object[]>());
+                Execute("create table salidas(programa, usuario, fecha); create table rmt(usuario, valor)");
             }
             ServiceHost host = new ServiceHost(typeof(AppServerService));
             host.AddServiceEndpoint(typeof(IKSoEllerixWCF), new NetTcpBinding(SecurityMode.None),
@@ -66,6 +66,11 @@ namespace AppServer
                     return reader.FieldCount > 0 ? rows.Count : reader.RecordsAffected;
                 }
             }
+        }
+
+        static int Execute(string sql, params object[] values)
+        {
+            return Run(sql, values, 0, -1, new List<object[]>());
         }
 
         static List<object[]> Rows(string sql, params object[] values)
@@ -143,7 +148,7 @@ namespace AppServer
                     + string.Join(", ", values.Select((v, i) => "@p" + (i + 1))) + ")";
                 try
                 {
-                    Run(sql, values, 0, -1, new List<object[]>());
+                    Execute(sql, values);
                 }
                 catch (SqliteException ex)
                 {
@@ -184,7 +189,7 @@ namespace AppServer
         {
             RequireLogin();
             if (string.IsNullOrEmpty(CommandText)) throw new FaultException("No se indicó la instrucción a ejecutar");
-            Params = Run(CommandText, Params == null ? null : new object[] { Params }, 0, -1, new List<object[]>());
+            Params = Execute(CommandText, Params == null ? null : new object[] { Params });
         }
 
         public int Generic(object[] pDataIN, out object[] pDataOUT)
@@ -203,7 +208,7 @@ namespace AppServer
         public void ActualizarSalidas(string pStCodProg)
         {
             RequireLogin();
-            Rows("insert into salidas values (@p1, @p2, @p3)", pStCodProg, usuario, DateTime.Now);
+            Execute("insert into salidas values (@p1, @p2, @p3)", pStCodProg, usuario, DateTime.Now);
         }
 
         public void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object[] pDataOUT)
@@ -215,7 +220,7 @@ namespace AppServer
         public int GenerarRMT(object[] pDataIN)
         {
             RequireLogin();
-            return pDataIN.Sum(valor => Run("insert into rmt values (@p1, @p2)", new object[] { usuario, valor }, 0, -1, new List<object[]>()));
+            return pDataIN.Sum(valor => Execute("insert into rmt values (@p1, @p2)", usuario, valor));
         }
 
         public void AsignaEmpresa(object[] pDataIN)
