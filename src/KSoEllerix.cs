@@ -83,13 +83,17 @@ namespace KSoEllerixBD
         public void Dispose()
         {
             // A faulted channel cannot be closed, because Close would throw, so it is aborted
-            // instead. Any other state gets an orderly Close.
+            // instead. Any other state gets an orderly Close, and an Abort if the Close fails.
             if (com != null)
             {
                 if (((IClientChannel)com).State == CommunicationState.Faulted)
                     ((IClientChannel)com).Abort();
                 else
-                    ((IClientChannel)com).Close();
+                {
+                    try { ((IClientChannel)com).Close(); }
+                    catch (CommunicationException) { ((IClientChannel)com).Abort(); }
+                    catch (TimeoutException) { ((IClientChannel)com).Abort(); }
+                }
             }
         }
 
@@ -98,9 +102,9 @@ namespace KSoEllerixBD
         #region IAppServer 
 
         /// <summary>
-        /// Retries once after reconnecting on a communication error or timeout. A second failure is
-        /// not caught here, so it reaches the COM caller as a plain exception. If the first attempt
-        /// reached the server before failing, the updates may be applied twice.
+        /// Retries once after reconnecting on a communication error. A second failure is not caught
+        /// here, so it reaches the COM caller as a plain exception. A timeout reconnects but does
+        /// not send the updates again, because the server may already have applied them.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -127,9 +131,7 @@ namespace KSoEllerixBD
             catch (System.TimeoutException TimeEx)
             {
                 InicializaServer();
-                lobjReturn = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (lobjReturn == null) lobjReturn = DBNull.Value;
-                return lobjReturn;
+                throw new System.Runtime.InteropServices.COMException(TimeEx.GetType().FullName + Message);
             }
             catch (Exception Ex)
             {
@@ -545,9 +547,9 @@ namespace KSoEllerixBD
        
 
         /// <summary>
-        /// Retries once after reconnecting on a communication error or timeout. If the first
-        /// attempt reached the server, the statement may run twice. Errors from the retry itself
-        /// are not caught.
+        /// Retries once after reconnecting on a communication error. A timeout reconnects but does
+        /// not run the statement again, because the server may already have run it. Errors from
+        /// the retry itself are not caught.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -576,11 +578,7 @@ namespace KSoEllerixBD
             catch (System.TimeoutException TimeEx)
             {
                 InicializaServer();
-                object[] lConvertdata = ((object[])(pDataIN));
-                object[] _data_out;
-                int iRetorno = com.EjecutarSQL(lConvertdata, out _data_out, out pStError);
-                pDataOUT = _data_out;
-                return iRetorno;
+                throw new System.Runtime.InteropServices.COMException(TimeEx.GetType().FullName + "  " + Message);
             }
             catch (Exception Ex)
             {

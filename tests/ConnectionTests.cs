@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using KSoEllerixBD;
 using Xunit;
 
@@ -30,14 +31,15 @@ public class ConnectionTests
     }
 
     [Fact]
-    public void EjecutarSQL_reconnects_and_replays_the_login_after_the_server_restarts()
+    public void EjecutarSQL_reconnects_and_replays_the_login_after_a_timeout_but_does_not_run_the_statement_again()
     {
         object data;
         string error;
         using (KSoEllerix client = server.Client())
         {
-            server.Restart();
-            Assert.Equal(1, client.EjecutarSQL(new object[] { "select @p1", 7 }, out data, out error));
+            ServerHost.Slow(client, "sql_lenta");
+            Assert.Throws<COMException>(() => client.EjecutarSQL(new object[] { "insert into sql_lenta values (@p1)", 7 }, out data, out error));
+            Assert.Equal(1, client.EjecutarSQL(new object[] { "select a from sql_lenta" }, out data, out error));
         }
         Assert.Equal(new object[] { 7L }, data);
     }

@@ -35,7 +35,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void AS_GetRecords_and_AS_ApplyUpdates_reconnect_after_a_restart()
+    public void AS_GetRecords_reconnects_after_a_restart_and_AS_ApplyUpdates_after_a_timeout_without_sending_the_delta_again()
     {
         using (KSoEllerix client = server.Client())
         {
@@ -44,10 +44,10 @@ public class RuleTests
             object parameters = 5;
             Assert.Equal("5", client.AS_GetRecords("", -1, out count, 0, "select @p1", ref parameters, ref owner));
 
-            client.EjecutarSQL(new object[] { "create table rec_upd(a)" }, out parameters, out _);
-            server.Restart();
-            Assert.Equal(DBNull.Value, client.AS_ApplyUpdates("rec_upd", "x", -1, out count, ref owner));
-            Assert.Equal(0, count);
+            ServerHost.Slow(client, "rec_upd");
+            Assert.Throws<COMException>(() => client.AS_ApplyUpdates("rec_upd", "x", -1, out count, ref owner));
+            parameters = DBNull.Value;
+            Assert.Equal("x", client.AS_GetRecords("rec_upd", -1, out count, 0, null, ref parameters, ref owner));
         }
     }
 
