@@ -54,15 +54,15 @@ public class ServerHost : IDisposable
     }
 
     /// <summary>
-    /// Makes table, where an insert keeps the server busy for about a second, and lets client's
+    /// Creates table, where an insert keeps the server busy for about a second, and lets client's
     /// channel wait 100 ms for a reply: the server runs the insert, and the reply comes too late.
     /// </summary>
     public static void Slow(KSoEllerix client, string table)
     {
         object data;
         string error;
-        client.EjecutarSQL(new object[] { "create table if not exists n(x); delete from n; "
-            + "insert into n with recursive c(x) as (select 1 union all select x + 1 from c where x < 8000) select x from c; "
+        client.EjecutarSQL(new object[] { "create table if not exists n as "
+            + "with recursive c(x) as (select 1 union all select x + 1 from c where x < 8000) select x from c; "
             + "create table " + table + "(a); create trigger " + table + "_lento after insert on " + table
             + " begin select count(*) from n a, n b; end" }, out data, out error);
         ((IContextChannel)typeof(KSoEllerix).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance)
