@@ -1,7 +1,6 @@
 namespace KSoEllerixBD
 {
     using System;
-    using System.Net.NetworkInformation;
     using System.Runtime.InteropServices;
     using System.ServiceModel;
     using KactusDiscovery;
@@ -71,8 +70,7 @@ namespace KSoEllerixBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-			ServiceWrapper<ServiceReference.IKSoEllerixWCF> client = new ServiceWrapper<ServiceReference.IKSoEllerixWCF>(valueA, valueB);
-			com = client.Channel;
+			com = new ServiceWrapper<ServiceReference.IKSoEllerixWCF>(valueA, valueB).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -345,9 +343,8 @@ namespace KSoEllerixBD
             try
             {
                 g_data_in = p_data_in;
-                object[] _data_in = ((object[])(p_data_in));
                 object[] _data_out;
-                int iRetorno = com.ProgramLogin(_data_in, out _data_out, out p_txtError);
+                int iRetorno = com.ProgramLogin((object[])p_data_in, out _data_out, out p_txtError);
                 p_data_out = _data_out;
                 return iRetorno;
             }
@@ -388,7 +385,7 @@ namespace KSoEllerixBD
             }
             else
             {
-                lConvertdata = ((object[])(pDataIN));
+                lConvertdata = (object[])pDataIN;
             }
             try
             {
@@ -467,9 +464,8 @@ namespace KSoEllerixBD
         {
             try
             {
-                object[] lpArrPrograma = ((object[])(pArrPrograma));
                 object[] _data_out;
-                com.BuscarPathProgramaArreglo(lpArrPrograma, pStParams, pStTipUsua, pStCodUsua, out _data_out);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out _data_out);
                 pDataOUT = _data_out;
             }
             catch (System.ServiceModel.FaultException FEx)
@@ -494,9 +490,7 @@ namespace KSoEllerixBD
         {
             try
             {
-                object[] _data_in = ((object[])(pDataIN));
-                int iRetorno = com.GenerarRMT(_data_in);
-                return iRetorno;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException FEx)
             {
@@ -523,8 +517,7 @@ namespace KSoEllerixBD
         {
             try
             {
-                object[] _data_in = ((object[])(pDataIN));
-                com.AsignaEmpresa(_data_in);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException FEx)
             {
@@ -555,9 +548,8 @@ namespace KSoEllerixBD
         {
             try
             {
-                object[] lConvertdata = ((object[])(pDataIN));
                 object[] _data_out;
-                int iRetorno = com.EjecutarSQL(lConvertdata, out _data_out, out pStError);
+                int iRetorno = com.EjecutarSQL((object[])pDataIN, out _data_out, out pStError);
                 pDataOUT = _data_out;
                 return iRetorno;
             }
@@ -569,9 +561,8 @@ namespace KSoEllerixBD
             catch (System.ServiceModel.CommunicationException CommEx)
             {
                 InicializaServer();
-                object[] lConvertdata = ((object[])(pDataIN));
                 object[] _data_out;
-                int iRetorno = com.EjecutarSQL(lConvertdata, out _data_out, out pStError);
+                int iRetorno = com.EjecutarSQL((object[])pDataIN, out _data_out, out pStError);
                 pDataOUT = _data_out;
                 return iRetorno;
             }
