@@ -119,7 +119,7 @@ namespace KSoEllerixBD
             {
                 throw new System.Runtime.InteropServices.COMException(FEx.Message);
             }
-            catch (System.ServiceModel.CommunicationException CommEx)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 lobjReturn = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -171,14 +171,14 @@ namespace KSoEllerixBD
             {
                 throw new System.Runtime.InteropServices.COMException(FEx.Message);
             }
-            catch (System.ServiceModel.CommunicationException CommEx)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 lobjReturn = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lConvertparams, ref OwnerData);
                 Params = "";
                 return lobjReturn;
             }
-            catch (System.TimeoutException TimeEx)
+            catch (System.TimeoutException)
             {
                 InicializaServer();
                 lobjReturn = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lConvertparams, ref OwnerData);
@@ -217,7 +217,7 @@ namespace KSoEllerixBD
             {
                 throw new System.Runtime.InteropServices.COMException(FEx.Message);
             }
-            catch (System.ServiceModel.CommunicationException CommEx)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, lConvertdata);
@@ -242,7 +242,7 @@ namespace KSoEllerixBD
             {
                 throw new System.Runtime.InteropServices.COMException(FEx.Message);
             }
-            catch (System.ServiceModel.CommunicationException CommEx)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -267,7 +267,7 @@ namespace KSoEllerixBD
             {
                 throw new System.Runtime.InteropServices.COMException(FEx.Message);
             }
-            catch (System.ServiceModel.CommunicationException CommEx)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -292,7 +292,7 @@ namespace KSoEllerixBD
             {
                 throw new System.Runtime.InteropServices.COMException(FEx.Message);
             }
-            catch (System.ServiceModel.CommunicationException CommEx)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -558,7 +558,7 @@ namespace KSoEllerixBD
             {
                 throw new System.Runtime.InteropServices.COMException(FEx.Message);
             }
-            catch (System.ServiceModel.CommunicationException CommEx)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 object[] _data_out;
