@@ -147,9 +147,8 @@ namespace KSoEllerixBD
             // DBNull parameters are turned into "". That value then gets wrapped below as a
             // single-element array, because the contract needs object[].
             if (Params is DBNull) Params = "";
-            // The DBNull test here is always true once the first test holds. Any value that is not
-            // an array is wrapped, so a scalar x is sent as { x }.
-            if (Params is object[] && !(Params is DBNull))
+            // Any value that is not an array is wrapped, so a scalar x is sent as { x }.
+            if (Params is object[])
             {
                 lConvertparams = (object[])Params;
             }
