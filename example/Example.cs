@@ -1,5 +1,5 @@
 // Plays the COM client's part: creates KSoEllerix as a client of ProgId KSoEllerixBD.KSoEllerix
-// would, logs in and calls each job once against the application server at HOST:PORT.
+// would, logs in and makes each call once against the application server at HOST:PORT.
 using System;
 using System.Linq;
 using KSoEllerixBD;

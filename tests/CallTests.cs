@@ -3,14 +3,14 @@ using System.IO;
 using KSoEllerixBD;
 using Xunit;
 
-/// <summary>Each job once, through KSoEllerix against the stand-in, as a COM client calls it.</summary>
+/// <summary>Each call once, through KSoEllerix against the stand-in, as a COM client calls it.</summary>
 [Collection("server")]
-public class JobTests : IDisposable
+public class CallTests : IDisposable
 {
     readonly KSoEllerix client;
     object owner = null;
 
-    public JobTests(ServerHost server) { client = server.Client(); }
+    public CallTests(ServerHost server) { client = server.Client(); }
 
     public void Dispose() { client.Dispose(); }
 
@@ -137,7 +137,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void BuscarPathProgramaArreglo_returns_a_path_a_program()
+    public void BuscarPathProgramaArreglo_returns_a_path_for_each_program()
     {
         object data;
         client.BuscarPathProgramaArreglo(new object[] { "nomina", "ventas" }, "/p", "A", ServerHost.User, out data);
